@@ -11,6 +11,7 @@ public class Data{
 	public string playerName;
 	public int selectedCharacter = 0;
 	public bool musicEnabled = true;
+	public bool sfxEnabled = true;
 	public bool [] skinUnlocked;
 	public Data(){
 		// Fourteen skin slots; slot 0 starts unlocked so a fresh save always has one usable skin.

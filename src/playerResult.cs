@@ -1,4 +1,3 @@
-using UnityEngine.Networking;
 
 /// <summary>
 /// Holds one player's match outcome: name, points and whether they died.
