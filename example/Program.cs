@@ -31,11 +31,12 @@ public static class Program
         }
     }
 
-    /// <summary>Builds the scenes and prefabs and loads the main menu.</summary>
+    /// <summary>Builds the scenes and prefabs, loads the main menu and runs its first frame.</summary>
     public static void Start()
     {
         Scenes.Register();
         Application.LoadLevel(0);
+        Engine.Frame();
         Engine.Frame();
     }
 

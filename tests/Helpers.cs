@@ -32,7 +32,16 @@ static class Host
         Engine.Reset();
         Log.Clear();
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", NewDir());
+        Environment.SetEnvironmentVariable("GAME_SIGNIN_USER", null);
         if (menu) Program.Start();
+        Frames(2);
+    }
+
+    /// <summary>The same program started again on the same data.</summary>
+    public static void Restart()
+    {
+        Engine.Reset();
+        Program.Start();
         Frames(2);
     }
 
