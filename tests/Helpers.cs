@@ -59,6 +59,16 @@ static class Host
     public static string Text(string name) => Get<Text>(name).text;
     public static bool Shown(string name) => GameObject.Find(name) != null;
 
+    /// <summary>Picks a region and waits for the room list.</summary>
+    public static void Lobby()
+    {
+        Do("click btnPlay", "click regionEU");
+        Until(() => Shown("serverListPanel"), "the room list");
+    }
+
+    public static bool Listed(string room) => Engine.Texts().Contains("label: " + room);
+    public static bool InGame => Application.loadedLevelName == "game" && Shown("playersList");
+
     /// <summary>Runs frames in real time until done, as the start's wait does.</summary>
     public static void Until(Func<bool> done, string what)
     {
@@ -119,6 +129,16 @@ sealed class Player : IDisposable
         process.BeginOutputReadLine();
     }
 
+    public Player Lobby() => Send("click btnPlay", "click regionEU", "wait update..").Await("update..");
+
+    public Player Create(string room) => Send("type roomNameInput " + room, "click btnCreate", "wait Players in " + room).Await("Players in " + room);
+
+    public Player Await(string text)
+    {
+        Expect("seen: " + text);
+        return this;
+    }
+
     public Player Send(params string[] commands)
     {
         foreach (var c in commands) process.StandardInput.WriteLine(c);
@@ -145,6 +165,6 @@ sealed class Player : IDisposable
             process.StandardInput.WriteLine("quit");
             if (!process.WaitForExit(5000)) process.Kill();
         }
-        catch (InvalidOperationException) { }
+        catch (Exception e) when (e is InvalidOperationException || e is IOException) { }
     }
 }
