@@ -100,7 +100,7 @@ public static class PhotonNetwork
         {
             string line;
             try { while ((line = reader.ReadLine()) != null) { var m = JsonNode.Parse(line); Engine.Post(() => { if (id == connection) Handle(m); }); } }
-            catch (IOException) { }
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException) { }
             Engine.Post(() => { if (id == connection) Lost(); });
         }) { IsBackground = true }.Start();
         Send(new JsonObject { ["op"] = "hello", ["name"] = player.name, ["region"] = region.ToString(), ["version"] = appVersion });
