@@ -207,12 +207,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>One frame: posted work, Start, FixedUpdate with a physics step, Update, destroys, then a pending level load.</summary>
+        /// <summary>One frame: posted work, Start, FixedUpdate with a physics step, Update, destroys, then a pending level load.
+        /// A loaded scene starts before the posted work, as network messages reach it in Unity only from an Update.</summary>
         public static void Frame()
         {
+            Starts();
             while (pendingLevel < 0 && posted.TryDequeue(out var work)) Guard(work);
-            for (var todo = Behaviours().Where(b => !b.started).ToList(); todo.Count > 0; todo = Behaviours().Where(b => !b.started).ToList())
-                foreach (var b in todo) { b.started = true; Call(b, "Start"); }
+            Starts();
             foreach (var b in Behaviours().Where(b => b.started).ToArray()) if (b.enabledNow) Call(b, "FixedUpdate");
             Physics();
             foreach (var b in Behaviours().Where(b => b.started).ToArray()) if (b.enabledNow) Call(b, "Update");
@@ -223,6 +224,12 @@ namespace UnityEngine
                 Kill(o);
             }
             if (pendingLevel >= 0) Load();
+        }
+
+        static void Starts()
+        {
+            for (var todo = Behaviours().Where(b => !b.started).ToList(); todo.Count > 0; todo = Behaviours().Where(b => !b.started).ToList())
+                foreach (var b in todo) { b.started = true; Call(b, "Start"); }
         }
 
         static void Kill(Object o)
