@@ -51,7 +51,11 @@ public class GameTests
         CreateArena();
         using var b = Joined("Bea");
         var bea = Character(false);
-        Assert.Equal("Bea", bea.GetComponentInChildren<TextMesh>().text);
+        var label = bea.GetComponentInChildren<TextMesh>();
+        Assert.Equal("Bea", label.text);
+        Character(true).transform.rotation = Quaternion.Euler(0, 90, 0);
+        Host.Frames(1);
+        Assert.Equal(90, label.transform.eulerAngles.y, 1);
         var body = bea.transform.Find("simplesteve_d/body_control/body001").GetComponent<Renderer>().material;
         Host.Until(() => body.mainTexture?.name == "skins_raw/skin_1", "Bea's skin");
         Assert.True(bea.transform.Find("simplesteve_d").gameObject.activeSelf);
