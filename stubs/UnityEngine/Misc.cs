@@ -124,11 +124,11 @@ namespace UnityEngine
         public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
     }
 
+    /// <summary>The renderer stand-in draws no particles.</summary>
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class TextMesh : Component
@@ -174,14 +174,9 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1;
-        public bool isPlaying { get; private set; }
         public void PlayOneShot(AudioClip c) => Engine.Print("audio: " + c.name);
-        public void Play()
-        {
-            isPlaying = true;
-            Engine.Print("audio: " + clip.name + (loop ? " (loop)" : ""));
-        }
-        public void Stop() => isPlaying = false;
+        public void Play() => Engine.Print("audio: " + clip.name + (loop ? " (loop)" : ""));
+        public void Stop() { }
     }
 }
 
