@@ -19,11 +19,17 @@ static class Host
     public static readonly string Root = FindRoot(AppContext.BaseDirectory);
     public static readonly List<string> Log = new List<string>();
 
-    static Host() => Engine.Printed += Log.Add;
+    static readonly string Scratch = Path.Combine(Path.GetTempPath(), "bow-match-tests");
+
+    static Host()
+    {
+        Engine.Printed += Log.Add;
+        if (Directory.Exists(Scratch)) Directory.Delete(Scratch, true);
+    }
 
     static string FindRoot(string dir) => Directory.Exists(Path.Combine(dir, "stubs")) ? dir : FindRoot(Path.GetDirectoryName(dir));
 
-    public static string NewDir() => Directory.CreateTempSubdirectory("player").FullName;
+    public static string NewDir() => Directory.CreateDirectory(Path.Combine(Scratch, Guid.NewGuid().ToString("N"))).FullName;
 
     /// <summary>A new world with its own data folder; with menu, the start's main menu.</summary>
     public static void Fresh(bool menu = true)
