@@ -68,7 +68,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void ALeaverIsDroppedAndTheMastersLeavingClosesTheRoom()
+    public void ALeaverIsDroppedEndingTheRoundAndTheMastersLeavingClosesTheRoom()
     {
         using var server = new Server();
         Host.Fresh();
@@ -78,9 +78,12 @@ public class NetworkTests
         using (var b = new Player("Bea").Lobby().Send("click (1/12)arena", "wait Players in arena").Await("Players in arena"))
         {
             Host.Until(() => PhotonNetwork.playerList.Length == 2 && Object.FindObjectsOfType(typeof(NetworkCharacter)).Length == 2, "Bea");
-            b.Send("click btnLeave", "wait menumusic").Await("menumusic");
+            Host.Do("click btnStartGame");
+            b.Send("wait 5", "click btnLeave", "wait menumusic").Await("menumusic");
             Host.Until(() => Object.FindObjectsOfType(typeof(NetworkCharacter)).Length == 1, "Bea's character gone");
             Assert.DoesNotContain("Bea", Host.Text("playersList"));
+            Host.Until(() => Host.Shown("resultScreen"), "the round's end");
+            Assert.Equal("0", Host.Text("team" + (1 - ((playerData)Object.FindObjectsOfType(typeof(playerData))[0]).getPlyerTeamId()) + "Alive"));
             b.Lobby().Create("other");
         }
         Host.Do("click btnLeave");
