@@ -228,7 +228,8 @@ public class CharacterControllerScript : MonoBehaviour {
     {
 
         keepTouchingFixedCount = fixedCount;
-        // The shot fires on the next FixedUpdate, which also resets the hold count.
+        // The shot fires on the next FixedUpdate, which also resets the hold count, or drops a
+        // release that can't shoot.
         fireNow = true;
 
     }
@@ -339,6 +340,11 @@ public class CharacterControllerScript : MonoBehaviour {
                 }
             }
         }
-        
+        // A release without the bow, or during the countdown, fires nothing later.
+        if (fireNow)
+        {
+            fireNow = false;
+            keepTouchingFixedCount = 0;
+        }
     }
 }

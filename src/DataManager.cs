@@ -74,9 +74,9 @@ public static class DataManager  {
 		if (File.Exists (Application.persistentDataPath + "/savedGames.gd" )) {
 			BinaryFormatter bf = new BinaryFormatter ();
 			bf.Binder = new SaveDataBinder ();
-			FileStream file = File.Open (Application.persistentDataPath + "/savedGames.gd" , FileMode.Open);
-			gameData = (Data) bf.Deserialize (file);
-			file.Close ();
+			using (FileStream file = File.Open (Application.persistentDataPath + "/savedGames.gd" , FileMode.Open)) {
+				gameData = (Data) bf.Deserialize (file);
+			}
 		} else {
 			gameData = new Data ();
 			// A missing file creates defaults and writes them at once, so the next start takes the

@@ -408,7 +408,7 @@ public class ingameNetworking : Photon.PunBehaviour {
         if (currentStatusText) {
             // textstate records the message shown, so the text is only written when the state
             // changes.
-            if (!PhotonNetwork.isMasterClient) {
+            if (!PhotonNetwork.isMasterClient && player) {
             
                 if (player.GetComponent<playerData> ().getPlyerTeamId () == -1) {
                     if (textstate != 0) {
@@ -433,10 +433,10 @@ public class ingameNetworking : Photon.PunBehaviour {
         if (playersList) {
             if (PhotonNetwork.room != null)
                 playersList.text = "Players in " + PhotonNetwork.room.name;
-        }
         
-        foreach (PhotonPlayer p in PhotonNetwork.playerList) {
-            playersList.text += System.Environment.NewLine + "&f" + p.name;
+            foreach (PhotonPlayer p in PhotonNetwork.playerList) {
+                playersList.text += System.Environment.NewLine + "&f" + p.name;
+            }
         }
 
     }

@@ -205,12 +205,12 @@ public class playerData : Photon.MonoBehaviour {
     // Use this for initialization
     void Start () {
         
-        // Only the owner sets skin and HP; the point reset and team -1 run on every copy.
+        // Only the owner sets skin, HP and points; team -1 runs on every copy.
         if (photonView.isMine) {
             setSkin (DataManager.gameData.selectedCharacter);
             setPlyerHP ();
+            setPlyerPoint ();
         }
-        setPlyerPoint ();
 
         setPlyerTeamId (-1);
         damageCounter = -1;

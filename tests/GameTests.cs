@@ -76,6 +76,10 @@ public class GameTests
         using var b = Joined("Bea");
         var me = Character(true);
         var bea = Character(false);
+        Engine.PointerDown(GameObject.Find("DragScreen"));
+        Host.Frames(30);
+        Engine.PointerUp(GameObject.Find("DragScreen"));
+        Host.Frames(2);
         Host.Do("click btnStartGame");
         int team = me.myPlayerData.getPlyerTeamId();
         Assert.Equal(team == 0 ? 0 : 12, me.transform.position.z);
@@ -87,6 +91,7 @@ public class GameTests
         Host.Until(() => bea.myPlayerData.getPlyerTeamId() == 1 - team, "Bea's team");
         Host.Frames(250);
         Assert.False(Host.Shown("countdown"));
+        Assert.DoesNotContain("audio: shoot", Host.Log);
         if (team == 1)
         {
             Engine.PointerDown(GameObject.Find("leftButton"));
@@ -117,5 +122,10 @@ public class GameTests
         Assert.Empty(Object.FindObjectsOfType(typeof(arrowScript)));
         Assert.Equal(-20, me.transform.position.z);
         b.Send("wait " + teams[team] + " team won!").Await(teams[team] + " team won!");
+        using var c = new Player("Cid").Lobby().Send("click (2/12)arena", "wait Players in arena", "frames 5", "down Joystick").Await("Players in arena");
+        Host.Until(() => Object.FindObjectsOfType(typeof(NetworkCharacter)).Length == 3, "Cid's character");
+        var cid = Object.FindObjectsOfType(typeof(NetworkCharacter)).Cast<NetworkCharacter>().Last(n => n != me && n != bea);
+        Host.Until(() => cid.GetComponentInChildren<Animator>().GetInteger("animInt") == 2, "Cid walking");
+        Assert.Equal("4", Host.Text("team" + team + "Player0Points"));
     }
 }

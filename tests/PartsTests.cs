@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -94,6 +95,8 @@ public class PartsTests
         Assert.Equal(90, walker.transform.eulerAngles.y, 1);
         Engine.PointerUp(stick);
         Assert.Equal(0, stick.GetComponent<Joystick>().JoystickAxis.magnitude);
+        Host.Frames(1);
+        Assert.Equal(90, walker.transform.eulerAngles.y, 1);
     }
 
     static CharacterControllerScript controller;
@@ -166,6 +169,16 @@ public class PartsTests
         Engine.PointerUp(GameObject.Find("rightButton"));
         Host.Frames(1);
         Assert.Contains("StopWaves", Host.Log);
+        var left = GameObject.Find("leftButton");
+        var boat = Host.Get<BoatControl>("BoatControl");
+        Engine.PointerDown(left);
+        boat.OnPointerExit(new PointerEventData { pointerPressRaycast = new RaycastResult { gameObject = left } });
+        Host.Frames(5);
+        Assert.Equal(350, character.transform.eulerAngles.y, 1);
+        Engine.PointerDown(left);
+        boat.OnPointerUp(new PointerEventData { pointerPressRaycast = new RaycastResult { gameObject = left } });
+        Host.Frames(5);
+        Assert.Equal(350, character.transform.eulerAngles.y, 1);
         Engine.PointerDown(GameObject.Find("DragScreen"));
         Engine.PointerMove(500, 0);
         Host.Frames(1);

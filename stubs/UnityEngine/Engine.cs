@@ -296,8 +296,12 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>The pointer is on the object it pressed.</summary>
         static PointerEventData Event(GameObject target) => new PointerEventData
-            { pointerId = pressed.IndexOf(target), position = pointer, pointerCurrentRaycast = new RaycastResult { gameObject = target } };
+        {
+            pointerId = pressed.IndexOf(target), position = pointer,
+            pointerCurrentRaycast = new RaycastResult { gameObject = target }, pointerPressRaycast = new RaycastResult { gameObject = target }
+        };
 
         /// <summary>A click on the object: a Button runs onClick while interactable, a Toggle flips.</summary>
         public static void Click(GameObject target)

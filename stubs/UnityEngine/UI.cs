@@ -80,7 +80,7 @@ namespace UnityEngine.EventSystems
     {
         public int pointerId;
         public Vector2 position;
-        public RaycastResult pointerCurrentRaycast;
+        public RaycastResult pointerCurrentRaycast, pointerPressRaycast;
     }
 }
 

@@ -50,11 +50,11 @@ namespace UnityEngine.UI
 
         public void OnPointerUp(PointerEventData eventData)
         {
-            if (eventData.pointerCurrentRaycast.gameObject.name.Equals("leftButton"))
+            if (eventData.pointerPressRaycast.gameObject.name.Equals("leftButton"))
             {
                 leftDown = false;
             }
-            else if (eventData.pointerCurrentRaycast.gameObject.name.Equals("rightButton"))
+            else if (eventData.pointerPressRaycast.gameObject.name.Equals("rightButton"))
             {
                 rightDown = false;
             }
@@ -63,12 +63,12 @@ namespace UnityEngine.UI
 
         public void OnPointerExit(PointerEventData eventData)
         {
-            if (eventData != null) return;
-            if (eventData.pointerCurrentRaycast.gameObject.name.Equals("leftButton"))
+            if (eventData == null) return;
+            if (eventData.pointerPressRaycast.gameObject.name.Equals("leftButton"))
             {
                 leftDown = false;
             }
-            else if (eventData.pointerCurrentRaycast.gameObject.name.Equals("rightButton"))
+            else if (eventData.pointerPressRaycast.gameObject.name.Equals("rightButton"))
             {
                 rightDown = false;
             }           

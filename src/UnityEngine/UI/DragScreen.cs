@@ -45,7 +45,7 @@ namespace UnityEngine.UI
             Vector3 fresh = Input.mousePosition;
             if (Input.touchCount > 0)
             {
-                fresh = Input.GetTouch(pointerID).position;
+                fresh = eventData.position;
             }
             lastMousePos = fresh;
             pointerDown = true;
@@ -76,7 +76,7 @@ namespace UnityEngine.UI
                 {
                     // When an earlier finger lifts, touch indices shift down; step the stored
                     // index down to stay within touchCount.
-                    if ((pointerID > Input.touchCount - 1) && (Input.touchCount - 1 >= 0))
+                    while ((pointerID > Input.touchCount - 1) && (Input.touchCount - 1 >= 0))
                     {
                         pointerID--;
                     }
