@@ -80,14 +80,14 @@ public class CharacterControllerScript : MonoBehaviour {
                 boatControllGUIGO.SetActive(false);
                 moveBoatBool = false;
                 Debug.Log(" idleStand 11111 ");
-                networkForAnim.networkCharacterAnim(0, -1);
+                networkForAnim.networkCharacterAnim((int)animManagerScript.anims.idleStand, -1);
                 cameraGO.transform.localPosition = new Vector3(0, 1.25f, 0);
                 break;
             case (int)controls.boatControl:
                 joystickGUIGO.SetActive(false);
                 boatControllGUIGO.SetActive(true);
 
-                networkForAnim.networkCharacterAnim(1, -1);
+                networkForAnim.networkCharacterAnim((int)animManagerScript.anims.idleBoat, -1);
                 cameraGO.transform.localPosition = new Vector3(0, 0.75f, 0);
                 break;
         }
@@ -166,7 +166,7 @@ public class CharacterControllerScript : MonoBehaviour {
             // Leaving forward motion returns to the seated boat animation.
             if (moveBoatBool)
             {
-                networkForAnim.networkCharacterAnim(1, -1);
+                networkForAnim.networkCharacterAnim((int)animManagerScript.anims.idleBoat, -1);
             }
             moveBoatBool = false;
             if (prevDirection != direction)
@@ -178,7 +178,7 @@ public class CharacterControllerScript : MonoBehaviour {
         {
             if (moveBoatBool)
             {
-                networkForAnim.networkCharacterAnim(1, -1);
+                networkForAnim.networkCharacterAnim((int)animManagerScript.anims.idleBoat, -1);
             }
             moveBoatBool = false;
             // Left or right turns the character 1 degree per call, and BoatControl calls every
@@ -206,12 +206,12 @@ public class CharacterControllerScript : MonoBehaviour {
         if ((moveJoystickBool) && (b==false))
         {
             Debug.Log(" idleStand 22222 ");
-            networkForAnim.networkCharacterAnim(0, -1);
+            networkForAnim.networkCharacterAnim((int)animManagerScript.anims.idleStand, -1);
         }
         moveJoystickBool = b;
         if (moveJoystickBool)
         {
-            networkForAnim.networkCharacterAnim(2, -1);
+            networkForAnim.networkCharacterAnim((int)animManagerScript.anims.walk, -1);
         }
 
 
@@ -285,33 +285,33 @@ public class CharacterControllerScript : MonoBehaviour {
                 {
                     if (selectedControl == (int)controls.boatControl)
                     {
-                        networkForAnim.networkCharacterAnim(6, 0);
+                        networkForAnim.networkCharacterAnim((int)animManagerScript.anims.bowFireBoat, 0);
                     }
                     else
                     {
-                        networkForAnim.networkCharacterAnim(6, 0);
+                        networkForAnim.networkCharacterAnim((int)animManagerScript.anims.bowFireBoat, 0);
                     }
                 }
                 if (keepTouchingFixedCount == 10)
                 {
                     if (selectedControl == (int)controls.boatControl)
                     {
-                        networkForAnim.networkCharacterAnim(6, 1);
+                        networkForAnim.networkCharacterAnim((int)animManagerScript.anims.bowFireBoat, 1);
                     }
                     else
                     {
-                        networkForAnim.networkCharacterAnim(6, 1);
+                        networkForAnim.networkCharacterAnim((int)animManagerScript.anims.bowFireBoat, 1);
                     }
                 }
                 if (keepTouchingFixedCount == 20)
                 {
                     if (selectedControl == (int)controls.boatControl)
                     {
-                        networkForAnim.networkCharacterAnim(6, 2);
+                        networkForAnim.networkCharacterAnim((int)animManagerScript.anims.bowFireBoat, 2);
                     }
                     else
                     {
-                        networkForAnim.networkCharacterAnim(6, 2);
+                        networkForAnim.networkCharacterAnim((int)animManagerScript.anims.bowFireBoat, 2);
                     }
                 }
 
@@ -329,12 +329,12 @@ public class CharacterControllerScript : MonoBehaviour {
                     keepTouchingFixedCount = 0;
                     if (selectedControl == (int)controls.boatControl)
                     {
-                        networkForAnim.networkCharacterAnim(1, -1);
+                        networkForAnim.networkCharacterAnim((int)animManagerScript.anims.idleBoat, -1);
                     }
                     else
                     {
                         Debug.Log(" idleStand 333 ");
-                        networkForAnim.networkCharacterAnim(0, -1);
+                        networkForAnim.networkCharacterAnim((int)animManagerScript.anims.idleStand, -1);
                     }
 
                 }

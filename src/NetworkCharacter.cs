@@ -40,7 +40,7 @@ public class NetworkCharacter : Photon.MonoBehaviour {
         // The owner's own copy shows the first-person rig.
         animManager.setAnimNow (animId, modify, photonView.isMine);
         // Modify 0 is the first draw stage, so the stretch sound plays once per draw.
-        if (photonView.isMine && modify == 0 && (animId == 5 || animId == 6)) {
+        if (photonView.isMine && modify == 0 && (animId == (int)animManagerScript.anims.bowFireStand || animId == (int)animManagerScript.anims.bowFireBoat)) {
             audioManager.instance.PlayStretch ();
         }
     }

@@ -60,7 +60,7 @@ public class animManagerScript : MonoBehaviour {
         }
 
         // Boat poses (1 and 6) lower the name label to 1.4 units; all others use 1.95.
-        if (animId == 1 || animId == 6) {
+        if (animId == (int)anims.idleBoat || animId == (int)anims.bowFireBoat) {
             nameGO.transform.localPosition=new Vector3 (0, 1.4f, 0);
         } else {
             nameGO.transform.localPosition=new Vector3 (0, 1.95f, 0);
@@ -69,21 +69,21 @@ public class animManagerScript : MonoBehaviour {
         
 
         // Idling in the boat always shows arrow slot 3.
-        if (animId == 1) {
+        if (animId == (int)anims.idleBoat) {
             if (!fps) {
                 arrowGOs [3].SetActive (true);
             } else {
                 arrowFPSGOs[3].SetActive (true);
             }
         }
-        if (animId == 6 || animId == 5) {
+        if (animId == (int)anims.bowFireBoat || animId == (int)anims.bowFireStand) {
             if (!fps) {
                 arrowGOs [modify].SetActive (true);
             } else {
                 arrowFPSGOs[modify].SetActive (true);
             }
         }
-        if (animId == 6 || animId == 1) {
+        if (animId == (int)anims.bowFireBoat || animId == (int)anims.idleBoat) {
             boat.SetActive (true);
         } else {
             boat.SetActive (false);

@@ -133,15 +133,15 @@ public class ingameNetworking : Photon.PunBehaviour {
     
 
     /// <summary>
-    /// Puts the local player back in the lobby: weapon and control mode 0, a random lobby spawn,
+    /// Puts the local player back in the lobby: no weapon, the joystick, a random lobby spawn,
     /// then the filled results screen.
     /// </summary>
     public void generateResultScreen(){
         audioManager.instance.StopWater ();
         inGameNow = false;
         arrowManagerScript.deleteAll();
-        myCharacterControllerScript.setWeapon (0);
-        myCharacterControllerScript.setControll (0);
+        myCharacterControllerScript.setWeapon ((int)CharacterControllerScript.weapons.nothing);
+        myCharacterControllerScript.setControll ((int)CharacterControllerScript.controls.joystick);
         //player reset
 
         player.transform.position =spawnPointsLobby[UnityEngine.Random.Range(0,spawnPointsLobby.Length)].transform.position;
@@ -352,7 +352,7 @@ public class ingameNetworking : Photon.PunBehaviour {
 
                 myCharacterControllerScript=g.transform.Find ("SCRIPTHOLDER").GetComponent<CharacterControllerScript> ();
 
-                myCharacterControllerScript.initCharacterController (player, Camera.main.gameObject, 0, 0);
+                myCharacterControllerScript.initCharacterController (player, Camera.main.gameObject, (int)CharacterControllerScript.weapons.nothing, (int)CharacterControllerScript.controls.joystick);
 
 
                 for(int i=0; i<allnetworkCharacter.Count; i++){
@@ -388,7 +388,7 @@ public class ingameNetworking : Photon.PunBehaviour {
 
         GameObject g = Instantiate (characterControllerPrefab);
         myCharacterControllerScript=g.transform.Find ("SCRIPTHOLDER").GetComponent<CharacterControllerScript> ();
-        myCharacterControllerScript.initCharacterController (player, Camera.main.gameObject, 0, 0);
+        myCharacterControllerScript.initCharacterController (player, Camera.main.gameObject, (int)CharacterControllerScript.weapons.nothing, (int)CharacterControllerScript.controls.joystick);
 
         for(int i=0; i<allnetworkCharacter.Count; i++){
             allnetworkCharacter[i].setActualAnim();
