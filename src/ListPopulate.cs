@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using System;
 
 /// <summary>
 /// Builds one button per entry in listItems by cloning the buttonItem template.
@@ -33,11 +32,9 @@ public class ListPopulate : Photon.PunBehaviour
             buttonsGo = new List<GameObject>();
         }
 
-        Action<GameObject> kp = (GameObject obj) => { Destroy(obj); };
-
         // Old clones are destroyed before rebuilding, otherwise repeated room list updates would
         // stack buttons.
-        buttonsGo.ForEach(kp);
+        buttonsGo.ForEach((GameObject obj) => { Destroy(obj); });
 
        //clear buttons
 

@@ -34,13 +34,12 @@ public class SkinSelector : MonoBehaviour {
 					characterObjects[i].transform.GetChild(0).gameObject.SetActive(!DataManager.gameData.skinUnlocked[i]);
 				}
 		}
-		Image img = menuProfileImg;
 		// selectedCharacter must be a valid index into characters.
 		Sprite sprite = characters [DataManager.gameData.selectedCharacter];
 
 		selectorProfImg.sprite = sprite;
 
-		img.sprite = sprite;
+		menuProfileImg.sprite = sprite;
 	}
 
 	public void SelectSkin(int id)

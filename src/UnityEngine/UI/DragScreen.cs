@@ -71,7 +71,7 @@ namespace UnityEngine.UI
         {
             if (pointerDown)
             {
-                Vector3 mouslPos = Input.mousePosition;
+                Vector3 mousePos = Input.mousePosition;
                 if (Input.touchCount > 0)
                 {
                     // When an earlier finger lifts, touch indices shift down; step the stored
@@ -80,7 +80,7 @@ namespace UnityEngine.UI
                     {
                         pointerID--;
                     }
-                    mouslPos = Input.GetTouch(pointerID).position;
+                    mousePos = Input.GetTouch(pointerID).position;
                 }
                 // The first 20 fixed steps of a hold count only as dragging; a shorter tap never
                 // reports a hold or ends one.
@@ -91,11 +91,10 @@ namespace UnityEngine.UI
                     OnKeepTouching.Invoke(counter-20);
                 }
                 
-                Vector3 fresh = mouslPos;
                 // Axis is the per-step pixel delta, not the total since the press.
-                _axis.x = (fresh.x - lastMousePos.x);
-                _axis.y = (fresh.y - lastMousePos.y);
-                lastMousePos = fresh;
+                _axis.x = (mousePos.x - lastMousePos.x);
+                _axis.y = (mousePos.y - lastMousePos.y);
+                lastMousePos = mousePos;
                 OnDragChange.Invoke(_axis);
             }
             else
